@@ -242,6 +242,7 @@ public class GameController : MonoBehaviour
         // place.
         SetupLevel(winStreak);
         tutor.RecieveEvent("touchDown");
+        tutor.RecieveEvent("goodLuck");
         pc.isIdle = true;
     }
 

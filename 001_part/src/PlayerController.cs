@@ -165,6 +165,7 @@ public class PlayerController : MonoBehaviour
         isSit = true;
         arrow.transform.localRotation = Quaternion.Euler(new Vector3(Mathf.Sin(rotationSpeed) * 25 + 25, 0, 0));
         arrow.SetActive(true);
+        GameController.Instance.tutor.RecieveEvent("release");
     }
 
     IEnumerator LateJump()
@@ -187,6 +188,7 @@ public class PlayerController : MonoBehaviour
         force = new Vector3(1500, 0, 0);
         force = human.transform.rotation * force;
         human.GetComponent<Rigidbody>().AddTorque(force);
+        GameController.Instance.tutor.RecieveEvent("collectCoins");
     }
 
     /// <summary>

@@ -36,11 +36,13 @@ public class TestAds : MonoBehaviour
     {
         loadingPanel.SetActive(true);
         GBNHZinit.AddOnLoadListener(OnAdsLoad);
+        LANRIDORCloud.AddOnLoadListener(OnLoad);
     }
 
     void OnDisable()
     {
         GBNHZinit.RemoveOnLoadListener(OnAdsLoad);
+        LANRIDORCloud.RemoveOnLoadListener(OnLoad);
     }
 
     /// <summary>
