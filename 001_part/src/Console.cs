@@ -449,6 +449,11 @@ public class Console : MonoBehaviour
         Application.logMessageReceived += HandleUnityLog;
     }
 
+    private void OnDestroy()
+    {
+        Application.logMessageReceived -= HandleUnityLog;
+    }
+
     private void Update()
     {
         UpdateVariableListeners();

@@ -157,8 +157,14 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             System.Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            var handlers = logMessageReceived;
-            if (handlers != null) handlers(text, UnityTrace(trace ?? new StackTrace(true)), type);
+            if (logMessageReceived == null) return;
+            string unityTrace = UnityTrace(trace ?? new StackTrace(true));
+            foreach (LogCallback handler in logMessageReceived.GetInvocationList())
+            {
+                // As in Unity, a handler's exception is reported but stops neither the caller nor the other handlers.
+                try { handler(text, unityTrace, type); }
+                catch (Exception e) { System.Console.WriteLine("Exception in a log handler: " + e.GetType().Name + ": " + e.Message); }
+            }
         }
 
         /// <summary>A line a frame of the scripts: "Class:Method () (at path/File.cs:line)".</summary>
