@@ -76,8 +76,7 @@ public static class Scenes
         loading.gameObject.AddComponent<LoadingAnim>().texts = new[] { "Loading.", "Loading..", "Loading..." };
         With<SceneSwaper>(Btn("NextScene", start, "Ads test"), s => s.NextScene);
 
-        gc.marketMenu = Obj("MarketMenu", t);
-        gc.marketMenu.SetActive(false);
+        gc.marketMenu = Hidden("MarketMenu", t);
         var mc = gc.marketController = gc.marketMenu.AddComponent<MarketController>();
         var market = mc.transform;
         mc.content = Obj("Content", market);
@@ -91,15 +90,13 @@ public static class Scenes
         mc.locationSprites = Enumerable.Range(0, 7).Select(i => new Sprite { name = "location" + i }).ToArray();
         mc.shopItem = ShopItemPrefab();
 
-        gc.gameMenuChooser = Obj("ChooserMenu", t);
-        gc.gameMenuChooser.SetActive(false);
+        gc.gameMenuChooser = Hidden("ChooserMenu", t);
         var chooser = gc.gameMenuChooser.transform;
         Btn("Solo", chooser, "Solo", () => gc.ChangeMode(0), gc.NewGame);
         Btn("Mirror", chooser, "Mirror", () => gc.ChangeMode(1), gc.NewGame);
         Btn("ChooserBack", chooser, "Back", gc.BackFromChooser);
 
-        gc.gameMenu = Obj("GameMenu", t);
-        gc.gameMenu.SetActive(false);
+        gc.gameMenu = Hidden("GameMenu", t);
         var game = gc.gameMenu.transform;
         gc.gameMoneyText = Label("GameMoney", game, "0");
         gc.lookImage = Label("Look", game, "Watch the bot").gameObject;
@@ -109,12 +106,10 @@ public static class Scenes
         tap.triggers.Add(Entry(EventTriggerType.PointerUp, pc.TapUp));
         Btn("Pause", game, "Pause", () => gc.SetPause(true), () => gc.pauseMenu.SetActive(true));
 
-        gc.pauseMenu = Obj("PauseMenu", t);
-        gc.pauseMenu.SetActive(false);
+        gc.pauseMenu = Hidden("PauseMenu", t);
         Btn("Resume", gc.pauseMenu.transform, "Resume", () => gc.SetPause(false), () => gc.pauseMenu.SetActive(false));
 
-        gc.winMenu = Obj("WinMenu", t);
-        gc.winMenu.SetActive(false);
+        gc.winMenu = Hidden("WinMenu", t);
         var win = gc.winMenu.transform;
         gc.winStreakText = Label("WinStreak", win, "");
         gc.winMoneyGetText = Label("WinMoneyGet", win, "");
@@ -122,8 +117,7 @@ public static class Scenes
         gc.winSomersaultText = Label("WinSomersault", win, "");
         Btn("Next", win, "Next", () => gc.winMenu.SetActive(false), () => gc.gameMenu.SetActive(true), gc.NextLevel);
 
-        gc.loseMenu = Obj("LoseMenu", t);
-        gc.loseMenu.SetActive(false);
+        gc.loseMenu = Hidden("LoseMenu", t);
         var lose = gc.loseMenu.transform;
         gc.reason = Label("Reason", lose, "");
         gc.loseStreakText = Label("LoseStreak", lose, "");
@@ -276,6 +270,14 @@ public static class Scenes
     {
         var go = new GameObject(name);
         if (parent != null) go.transform.SetParent(parent);
+        return go;
+    }
+
+    /// <summary>A menu that starts hidden.</summary>
+    static GameObject Hidden(string name, Transform parent)
+    {
+        var go = Obj(name, parent);
+        go.SetActive(false);
         return go;
     }
 

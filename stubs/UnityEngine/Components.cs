@@ -116,7 +116,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData { }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown, PointerUp }
 
     public class EventTrigger : MonoBehaviour
     {
@@ -128,7 +128,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
     }

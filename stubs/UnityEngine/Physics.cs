@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class Rigidbody : Component
     {

@@ -22,7 +22,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (IsEngine(t) || f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (IsEngine(t) || f.IsPublic || f.IsDefined(typeof(SerializeField))))
                         yield return f;
         }
 
