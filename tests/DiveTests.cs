@@ -144,9 +144,9 @@ public class DiveTests
     {
         using var play = new Play();
         play.SkipTutorial();
-        play.Run(Play.ToChooser + "\nclick Mirror\nwait 5");
+        play.Run(Play.ToChooser + "\nclick Mirror\nwait 5.5");
         play.Dive(0.2f, 6);
-        play.Run("wait 5");
+        play.Run("wait 5.5");
         int before = PlayerPrefs.GetInt("money");
         var screen = play.Dive(0) + play.Screen();
 
@@ -160,7 +160,7 @@ public class DiveTests
     {
         using var play = new Play();
         play.SkipTutorial();
-        play.Run(Play.ToChooser + "\nclick Mirror\nwait 5");
+        play.Run(Play.ToChooser + "\nclick Mirror\nwait 5.5");
         play.Dive(0.6f);
 
         Assert.Contains("JumpText(Clone): Wrong angle", play.Screen());
