@@ -35,6 +35,7 @@ public static class Host
             if (e is TargetInvocationException) e = e.InnerException;
             System.Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message);
         }
+        Engine.DestroyPending();
     }
 
     /// <summary>Presses the Nth active object with that name, as the EventSystem does.</summary>

@@ -62,7 +62,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
 
         internal virtual Vector3 HalfSize { get { return Vector3.zero; } }
 
@@ -112,7 +111,7 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var colliders = Engine.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+                .SelectMany(g => g.components.OfType<Collider>()).Where(c => !c.destroyed).ToList();
             var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy)
                 .Select(g => g.GetComponent<Rigidbody>()).Where(rb => rb != null && !rb.sleeping).ToList();
             foreach (var rb in bodies) rb.Step(dt);

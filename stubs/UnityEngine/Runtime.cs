@@ -43,7 +43,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Kept in a plain key/value file: PLAYERPREFS_FILE, or playerprefs.txt beside the program.
-    /// A line is key, type (i, f or s) and value, tab-separated, with \ \t \n escaped.
+    /// A line is key, type (i or s) and value, tab-separated, with \ \t \n escaped.
     /// </summary>
     public static class PlayerPrefs
     {
@@ -63,8 +63,7 @@ namespace UnityEngine
                 var parts = line.Split('\t');
                 if (parts.Length != 3) continue;
                 string key = Unescape(parts[0]), text = Unescape(parts[2]);
-                values[key] = parts[1] == "i" ? int.Parse(text, CultureInfo.InvariantCulture)
-                    : parts[1] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+                values[key] = parts[1] == "i" ? int.Parse(text, CultureInfo.InvariantCulture) : (object)text;
             }
         }
 
@@ -74,7 +73,7 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var pair in values)
             {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+                string type = pair.Value is int ? "i" : "s";
                 sb.Append(Escape(pair.Key)).Append('\t').Append(type).Append('\t')
                   .Append(Escape(Convert.ToString(pair.Value, CultureInfo.InvariantCulture))).Append('\n');
             }
