@@ -71,6 +71,7 @@ public static class Scenes
         }
         var switcher = Obj("Stores", start).AddComponent<AdsVersionSwitcher>();
         switcher.showInGoogle = new[] { Label("GooglePlay", switcher.transform, "Google Play").gameObject };
+        switcher.showInGoogle[0].SetActive(false);
         switcher.showInAmazon = new[] { Label("Amazon", switcher.transform, "Amazon").gameObject };
         var loading = Label("Loading", start, "");
         loading.gameObject.AddComponent<LoadingAnim>().texts = new[] { "Loading.", "Loading..", "Loading..." };

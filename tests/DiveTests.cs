@@ -7,12 +7,18 @@ public class DiveTests
 {
     static GameController Game { get { return GameController.Instance; } }
 
+    /// <summary>The number at the end of the screen line with that name.</summary>
+    static int Number(string screen, string name)
+    {
+        return int.Parse(screen.Split('\n').First(l => l.Contains(name)).Split(' ').Last());
+    }
+
     [Fact]
     public void StartingALevelBuildsTheMapDiverCoinsCameraAndBuoys()
     {
         using var play = new Play();
         play.SkipTutorial();
-        play.Run(Play.ToChooser + "\nclick Solo");
+        play.Run(Play.ToChooser + "\nGameController.GimmeMoney 20\nclick Solo");
 
         Assert.Equal("map0", Game.currentMap.name);
         Assert.Same(Game.currentMap.places[0], Game.jp);
@@ -23,7 +29,7 @@ public class DiveTests
         Assert.Equal("Human0(Clone)", Game.pc.human.name);
         Assert.Equal(7.5f, Game.jp.buoyMin.transform.position.z);
         Assert.Equal(12.5f, Game.jp.buoyMax.transform.position.z);
-        Assert.Contains("GameMenu/GameMoney: 0", play.Screen());
+        Assert.Contains("GameMenu/GameMoney: 20", play.Screen());
     }
 
     [Fact]
@@ -57,12 +63,16 @@ public class DiveTests
         play.SkipTutorial();
         play.Run(Play.ToChooser + "\nclick Solo");
         play.Dive(0.15f, 6);
+        int before = PlayerPrefs.GetInt("money");
         play.Dive(0.15f);
 
         var screen = play.Screen();
         Assert.Contains("LoseMenu/Reason: Backflop", screen);
         Assert.Contains("LoseMenu/LoseStreak: 1", screen);
-        Assert.Equal(PlayerPrefs.GetInt("money").ToString(), screen.Split('\n').First(l => l.Contains("LoseMoneyNow")).Split(' ').Last());
+        int kept = before + Number(screen, "LoseMoneyGet");
+        Assert.True(before > 0);
+        Assert.Equal(kept, Number(screen, "LoseMoneyNow"));
+        Assert.Equal(kept, PlayerPrefs.GetInt("money"));
 
         play.Run("click Restart");
         Assert.Same(Game.currentMap.places[0], Game.jp);
@@ -140,19 +150,20 @@ public class DiveTests
     }
 
     [Fact]
-    public void AMirrorWinOnAnEvenStreakAddsTheStreakAsABonus()
+    public void AMirrorWinOnAnEvenStreakOnlyAddsTheStreakAsABonus()
     {
         using var play = new Play();
         play.SkipTutorial();
         play.Run(Play.ToChooser + "\nclick Mirror\nwait 5.5");
-        play.Dive(0.2f, 6);
-        play.Run("wait 5.5");
-        int before = PlayerPrefs.GetInt("money");
-        var screen = play.Dive(0) + play.Screen();
+        var screen = play.Dive(0.2f) + play.Screen();
+        Assert.Contains("WinMenu/WinStreak: 1", screen);
+        Assert.Equal(Number(screen, "WinMoneyGet"), PlayerPrefs.GetInt("money"));
 
+        play.Run("wait 7.5");
+        int before = PlayerPrefs.GetInt("money");
+        screen = play.Dive(0) + play.Screen();
         Assert.Contains("WinMenu/WinStreak: 2", screen);
-        int collected = int.Parse(screen.Split('\n').First(l => l.Contains("WinMoneyGet")).Split(' ').Last());
-        Assert.Equal(before + collected + 2, PlayerPrefs.GetInt("money"));
+        Assert.Equal(before + Number(screen, "WinMoneyGet") + 2, PlayerPrefs.GetInt("money"));
     }
 
     [Fact]
@@ -177,8 +188,13 @@ public class DiveTests
         play.Run("click Forward\nclick Forward\nclick Mirror");
         Assert.Equal("map5", Game.currentMap.name);
 
-        var bounces = play.Run("wait 8");
+        play.Run("wait 3.5");
+        var bot = Object.FindObjectOfType<BotController>().GetComponent<Rigidbody>();
+        float towardTheTrampoline = bot.velocity.z;
+        var bounces = play.Run("wait 4.5");
         Assert.Matches(@"\(0\.0, 6\.\d, 5\.\d\)", bounces);
+        // From the trampoline the bot re-aims at the buoys, nearer, in a shorter fall.
+        Assert.True(bot.velocity.z > towardTheTrampoline + 0.1f);
         var botSplash = GameObject.Find("SplashEffect(Clone)").transform.position;
         Assert.InRange(botSplash.z, Game.jp.buoyMin.transform.position.z, Game.jp.buoyMax.transform.position.z);
 

@@ -4,7 +4,7 @@ using Xunit;
 public class LaunchTests
 {
     [Fact]
-    public void FirstLaunchSeedsTheCatalogueAndALaterLaunchKeepsMoney()
+    public void FirstLaunchSeedsTheCatalogueAndALaterLaunchKeepsMoneyBuysAndChoices()
     {
         using var play = new Play();
         play.Run("");
@@ -15,9 +15,12 @@ public class LaunchTests
         Assert.Equal(0, PlayerPrefs.GetInt("item_human_1"));
         Assert.Equal(0, PlayerPrefs.GetInt("money"));
 
-        play.Run("click Play\nGameController.GimmeMoney 40\nwait 0.02");
+        play.Run("click Play\nGameController.GimmeMoney 40\nclick Right\nclick Forward\nclick Forward\nwait 0.02");
         play.Relaunch();
-        play.Run("");
-        Assert.Equal(40, PlayerPrefs.GetInt("money"));
+        play.Run("click Play");
+        Assert.Equal(15, PlayerPrefs.GetInt("money"));
+        Assert.Equal(1, PlayerPrefs.GetInt("item_human_1"));
+        Assert.Equal(1, PlayerPrefs.GetInt("currenthuman"));
+        Assert.Contains("Name: Sport Girl\nCanvas/MarketMenu/Content/ShopItem(Clone)/Select/SelectText: Selected", play.Screen());
     }
 }

@@ -13,7 +13,6 @@ public class MenuTests
         play.SkipTutorial();
         play.Run("click Play");
         Assert.True(GameObject.Find("MainMusic").GetComponent<AudioSource>().isPlaying);
-        Assert.False(Game.pc.enabled);
 
         play.Run("click Forward\nclick Forward");
         Assert.True(Game.gameMenuChooser.activeSelf);
@@ -33,6 +32,15 @@ public class MenuTests
         Assert.True(Game.pauseMenu.activeSelf);
         play.Run("click Resume");
         Assert.Equal(1, Time.timeScale);
+
+        play.Run("wait 5.5");
+        play.Dive(0.6f);
+        Assert.True(Game.pc.enabled);
+        play.Run("click LoseShop");
+        Assert.False(Game.pc.enabled);
+        Assert.True(Game.marketMenu.activeSelf);
+        Assert.True(GameObject.Find("MainMusic").GetComponent<AudioSource>().isPlaying);
+        Assert.False(GameObject.Find("MenuSound").GetComponent<AudioSource>().isPlaying);
 
         play.Run("GameController.OpenStartMenu");
         Assert.True(Game.startMenu.activeSelf);

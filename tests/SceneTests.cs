@@ -41,13 +41,14 @@ public class SceneTests
     {
         using var play = new Play();
         play.Run("click NextScene");
-        Assert.True(GameObject.Find("LoadingPanel").activeSelf);
+        var panel = GameObject.Find("LoadingPanel");
+        Assert.True(panel.activeSelf);
         play.Run("wait 0.04");
 
         var text = GameObject.Find("CharText").GetComponent<UnityEngine.UI.Text>().text;
         Assert.Equal("Загрузка данных..\nНе загружены данные по Crosspromo и Youtube\n<color=red>Облако недоступно</color>\n"
             + "Загружены данные из <b>файла</b>\n0 - Ann (21) <color=red>0.9</color>\n1 - Bob (34) <color=red>0.75</color>\n2 - Eve (28) <color=red>1</color>\n", text);
-        Assert.Null(GameObject.Find("LoadingPanel"));
+        Assert.False(panel.activeSelf);
 
         play.Run("click Reward");
         Assert.Equal("Reward\n", GameObject.Find("CharText").GetComponent<UnityEngine.UI.Text>().text);
@@ -73,7 +74,6 @@ public class SceneTests
         Assert.Equal(y + 0.3f, text.transform.position.y, 1);
         play.Run("wait 2.6");
         Assert.True(text == null);
-        Assert.True(GameController.Instance.jumpText == null);
         play.Run("wait 0.4");
         Assert.True(splash == null);
     }

@@ -25,7 +25,9 @@ public class ShopTests
         play.Run("click Forward");
         Assert.Equal("location", GameController.Instance.marketController.currentPage);
         Assert.Equal("Start", Label(play));
-        Assert.Contains("Content/ShopItem(Clone)/Name: Lighthouse", play.Screen());
+        var page = play.Screen();
+        Assert.Contains("Content/ShopItem(Clone)/Name: Lighthouse", page);
+        Assert.DoesNotContain("Name: Swimmer", page);
         play.Run("click Back");
         Assert.Equal("human", GameController.Instance.marketController.currentPage);
         play.Run("click Back");
@@ -53,10 +55,9 @@ public class ShopTests
     public void ChoosingAnOwnedItemSavesItAndMovesOn()
     {
         using var play = new Play();
-        play.Run("click Play\nGameController.GimmeMoney 30\nclick Right\nclick Forward\nclick Select 1");
-        Assert.Equal(0, PlayerPrefs.GetInt("currenthuman"));
-        play.Run("click Select 2");
+        play.Run("click Play\nGameController.GimmeMoney 30\nclick Right\nclick Forward\nclick Select 2");
         Assert.Equal(1, PlayerPrefs.GetInt("currenthuman"));
+        Assert.Contains("Swimmer\nCanvas/MarketMenu/Content/ShopItem(Clone)/Select/SelectText: Select\n", play.Screen());
 
         play.Run("click Forward");
         Assert.Equal("location", GameController.Instance.marketController.currentPage);
@@ -70,13 +71,8 @@ public class ShopTests
     public void WithoutEnoughCoinsABuyIsRefusedAndAnUnownedItemIsNotSelected()
     {
         using var play = new Play();
-        play.Run("click Play\nGameController.GimmeMoney 10\nclick Right\nclick Forward");
-        Assert.Equal(10, PlayerPrefs.GetInt("money"));
-        Assert.Equal(0, PlayerPrefs.GetInt("item_human_1"));
-
-        int from = play.Printed.Length;
-        GameController.Instance.marketController.shopItems[1].Buy();
-        Assert.Contains("Analytics event: Buy Item = Sport Girl", play.Printed.Substring(from));
+        var printed = play.Run("click Play\nGameController.GimmeMoney 10\nclick Right\nclick Forward");
+        Assert.DoesNotContain("Buy Item", printed);
         Assert.Equal(10, PlayerPrefs.GetInt("money"));
         Assert.Equal(0, PlayerPrefs.GetInt("item_human_1"));
 

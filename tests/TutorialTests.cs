@@ -32,15 +32,17 @@ public class TutorialTests
     }
 
     [Fact]
-    public void AHintWaitsForTheOneBeforeIt()
+    public void AHintWaitsForTheOneBeforeItAndForNoHintToBeOpen()
     {
         using var play = new Play();
-        play.Run("Tutorial.RecieveEvent collectCoins\nwait 0.1");
+        play.Run("Tutorial.RecieveEvent release\nTutorial.RecieveEvent collectCoins\nTutorial.RecieveEvent goodLuck\nwait 0.1");
         Assert.Null(Hint(play));
-        Assert.Equal(0, PlayerPrefs.GetInt("tutorial_collectCoins"));
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0, PlayerPrefs.GetInt("tutorial_release") + PlayerPrefs.GetInt("tutorial_collectCoins") + PlayerPrefs.GetInt("tutorial_goodLuck"));
 
-        play.Run("Tutorial.RecieveEvent touchDown\nwait 0.1\nTutorial.RecieveEvent release\nwait 0.1");
+        play.Run("Tutorial.RecieveEvent touchDown\nTutorial.RecieveEvent release\nwait 0.1");
         Assert.Equal("touchDown", Hint(play));
+        Assert.Equal(0, PlayerPrefs.GetInt("tutorial_release"));
         play.Run("click Close\nTutorial.RecieveEvent release\nwait 0.1");
         Assert.Equal("release", Hint(play));
     }
