@@ -110,10 +110,9 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(float dt)
         {
-            var colliders = Engine.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<Collider>()).Where(c => !c.destroyed).ToList();
-            var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy)
-                .Select(g => g.GetComponent<Rigidbody>()).Where(rb => rb != null && !rb.sleeping).ToList();
+            var active = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+            var colliders = active.SelectMany(g => g.components.OfType<Collider>()).Where(c => !c.destroyed).ToList();
+            var bodies = active.Select(g => g.GetComponent<Rigidbody>()).Where(rb => rb != null && !rb.sleeping).ToList();
             foreach (var rb in bodies) rb.Step(dt);
             touching.RemoveWhere(pair => !colliders.Contains(pair.Item1) || !colliders.Contains(pair.Item2) || !pair.Item1.Overlaps(pair.Item2));
             foreach (bool triggers in new[] { true, false })
