@@ -258,8 +258,9 @@ public static class Scenes
         item.lockImage = Obj("Lock", t).AddComponent<Image>();
         item.buyButton = Btn("Buy", t, "Buy", item.Buy);
         item.soldButton = Label("Sold", t, "Sold").gameObject;
+        item.soldButton.SetActive(false);
         item.nemObject = Label("NotEnoughMoney", t, "Not enough money").gameObject;
-        item.selection = Obj("Selection", t);
+        item.selection = Hidden("Selection", t);
         item.selectText = Label("SelectText", Btn("Select", t, null, item.SelectYourself).transform, "Select");
         item.accelBar = Obj("AccelBar", t).AddComponent<Image>();
         item.frictBar = Obj("FrictBar", t).AddComponent<Image>();

@@ -21,6 +21,6 @@ public class LaunchTests
         Assert.Equal(15, PlayerPrefs.GetInt("money"));
         Assert.Equal(1, PlayerPrefs.GetInt("item_human_1"));
         Assert.Equal(1, PlayerPrefs.GetInt("currenthuman"));
-        Assert.Contains("Name: Sport Girl\nCanvas/MarketMenu/Content/ShopItem(Clone)/Select/SelectText: Selected", play.Screen());
+        Assert.Contains("Name: Sport Girl\nCanvas/MarketMenu/Content/ShopItem(Clone)/Sold: Sold\nCanvas/MarketMenu/Content/ShopItem(Clone)/Select/SelectText: Selected", play.Screen());
     }
 }

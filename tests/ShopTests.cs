@@ -49,6 +49,14 @@ public class ShopTests
         Assert.Contains("Analytics event: Buy Item = Sport Girl", printed);
         Assert.Contains("No ad shown for buyitem", printed);
         Assert.Equal(0, PlayerPrefs.GetInt("currenthuman"));
+
+        var items = GameController.Instance.marketController.shopItems;
+        Assert.True(items[0].selection.activeSelf);
+        Assert.True(items[1].soldButton.activeSelf);
+        Assert.False(items[1].buyButton.gameObject.activeSelf);
+        Assert.True(items[2].buyButton.gameObject.activeSelf);
+        Assert.True(items[2].lockImage.gameObject.activeSelf);
+        Assert.Contains("Content/ShopItem(Clone)/NotEnoughMoney: Not enough money", play.Screen());
     }
 
     [Fact]
@@ -57,7 +65,7 @@ public class ShopTests
         using var play = new Play();
         play.Run("click Play\nGameController.GimmeMoney 30\nclick Right\nclick Forward\nclick Select 2");
         Assert.Equal(1, PlayerPrefs.GetInt("currenthuman"));
-        Assert.Contains("Swimmer\nCanvas/MarketMenu/Content/ShopItem(Clone)/Select/SelectText: Select\n", play.Screen());
+        Assert.Contains("Swimmer\nCanvas/MarketMenu/Content/ShopItem(Clone)/Sold: Sold\nCanvas/MarketMenu/Content/ShopItem(Clone)/Select/SelectText: Select\n", play.Screen());
 
         play.Run("click Forward");
         Assert.Equal("location", GameController.Instance.marketController.currentPage);
@@ -73,6 +81,11 @@ public class ShopTests
         using var play = new Play();
         var printed = play.Run("click Play\nGameController.GimmeMoney 10\nclick Right\nclick Forward");
         Assert.DoesNotContain("Buy Item", printed);
+        Assert.Equal(10, PlayerPrefs.GetInt("money"));
+        Assert.Equal(0, PlayerPrefs.GetInt("item_human_1"));
+
+        printed = play.Run("click Buy 1");
+        Assert.Contains("Analytics event: Buy Item = Sport Girl", printed);
         Assert.Equal(10, PlayerPrefs.GetInt("money"));
         Assert.Equal(0, PlayerPrefs.GetInt("item_human_1"));
 

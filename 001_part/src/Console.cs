@@ -708,7 +708,7 @@ public class Console : MonoBehaviour
         if (num < 0)
             return;
 
-        for (int i = 0; i < visibleLogs.Count; i++)
+        for (int i = 0; i < Mathf.Min(num, LOG_SAVE_MAX + 1); i++)
         {
             ConsoleText ct = default(ConsoleText);
             ct.bornTime = 0;

@@ -94,14 +94,6 @@ public class ShopItem : MonoBehaviour
             lockImage.gameObject.SetActive(PlayerPrefs.GetInt("money") < value);
             nemObject.SetActive(PlayerPrefs.GetInt("money") < value);
         }
-
-
-        buyButton.gameObject.SetActive(false);
-        lockImage.gameObject.SetActive(false);
-        selection.gameObject.SetActive(false);
-        soldButton.gameObject.SetActive(false);
-
-        nemObject.gameObject.SetActive(false);
     }
 
     /// <summary>
