@@ -31,7 +31,7 @@ public class BotController : MonoBehaviour {
 		isFall = false;
 		toBomb = false;
 		isUnderWater = false;
-		GameObject g = (GameObject)transform.GetChild (1).gameObject;
+		GameObject g = transform.GetChild (1).gameObject;
 		g.SetActive (false);
 	}
 	
@@ -65,7 +65,7 @@ public class BotController : MonoBehaviour {
 				ps.y = 0.0f;
 				GameController.Instance.CreateSplash (ps);
 				// Reports the number of extra half-turns, e.g. 540 gives 2.
-				GameController.Instance.BotDone (Mathf.FloorToInt((float)((needRotation - 180) / 180)));
+				GameController.Instance.BotDone (Mathf.FloorToInt((needRotation - 180) / 180));
 			}
 			if (transform.position.y < -15.0f) {
 				isFall = false;

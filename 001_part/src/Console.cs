@@ -149,8 +149,7 @@ public class Console : MonoBehaviour
 
         protected T GetValueFromListener<T>(VariableListener vl)
         {
-            object objectMe = vl.gameObject.GetComponent(vl.className).GetType().GetField(vl.variableName).GetValue(vl.gameObject.GetComponent(vl.className));
-            return (T)objectMe;
+            return (T)vl.gameObject.GetComponent(vl.className).GetType().GetField(vl.variableName).GetValue(vl.gameObject.GetComponent(vl.className));
         }
 
         protected void SetValueFromListener<T>(VariableListener vl, T value)
@@ -254,7 +253,7 @@ public class Console : MonoBehaviour
 
                 case VariableType.Float:
                     float f = GetValueFromListener<float>(vl);
-                    SetValueFromListener(vl, f + ((increase) ? 1 : -1) * (float)vl.editSensivity);
+                    SetValueFromListener(vl, f + ((increase) ? 1 : -1) * vl.editSensivity);
                     break;
 
                 case VariableType.Bool:
@@ -334,8 +333,7 @@ public class Console : MonoBehaviour
                 fpsUpdateTime = fpsUpdateTime + FPS_UPDATE_EVERY;
                 float msec = fpsDeltaTime * 1000.0f;
                 float fps = 1f / fpsDeltaTime;
-                string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-                txt.text = text;
+                txt.text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
             }
         }
     }
@@ -584,7 +582,7 @@ public class Console : MonoBehaviour
         openButton.GetComponent<EventTrigger>().triggers.Add(entryDown);
         
         openButton.transform.SetParent(transform);
-        openButton.transform.position = new Vector3(Screen.width, Screen.height, 0); ;
+        openButton.transform.position = new Vector3(Screen.width, Screen.height, 0);
     }
     #endregion
 
@@ -602,8 +600,7 @@ public class Console : MonoBehaviour
             ConsoleText log = textList[visibleLogs[i]];
             if (log.go != null)
             {
-                ConsoleText element = textList[visibleLogs[i]];
-                element.go.transform.localPosition = new Vector3(0f, -LOG_HEIGHT * index, 0f);
+                log.go.transform.localPosition = new Vector3(0f, -LOG_HEIGHT * index, 0f);
             }
             index += textList[visibleLogs[i]].rows;
         }
@@ -611,7 +608,7 @@ public class Console : MonoBehaviour
         // it so it scrolls; TempLog sizes the view to the content so only the live lines show.
         if (currentMode == Mode.FullLog)
         {
-            Vector3 size = (Vector3)logContent.GetComponent<RectTransform>().sizeDelta;
+            Vector3 size = logContent.GetComponent<RectTransform>().sizeDelta;
             size.y = index * LOG_HEIGHT;
             logContent.GetComponent<RectTransform>().sizeDelta = size;
             size.y = Screen.height / 2;
@@ -620,7 +617,7 @@ public class Console : MonoBehaviour
         }
         else if (currentMode == Mode.TempLog)
         {
-            Vector3 size = (Vector3)logContent.GetComponent<RectTransform>().sizeDelta;
+            Vector3 size = logContent.GetComponent<RectTransform>().sizeDelta;
             size.y = index * LOG_HEIGHT;
             logContent.GetComponent<RectTransform>().sizeDelta = size;
             logScrollView.GetComponent<RectTransform>().sizeDelta = size;
@@ -1152,8 +1149,7 @@ public class Console : MonoBehaviour
             {
                 // When the pool is empty it creates a batch of LOG_SAVE_EVERY boxes, then takes
                 // one from the refilled pool by calling itself.
-                int num = LOG_SAVE_EVERY;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < LOG_SAVE_EVERY; i++)
                 {
                     obj = NewTextBox();
                     CreateItem(obj);

@@ -305,7 +305,7 @@ public class GameController : MonoBehaviour
             // for the bot.
             currentBot = Instantiate(humans[Random.Range(0, humans.Length - 1)], Vector3.zero, Quaternion.Euler(0, 0, 0)) as GameObject;
             currentBot.transform.SetParent(humanContainer.transform);
-            currentBot.transform.position = jp.botPosition.position; ;
+            currentBot.transform.position = jp.botPosition.position;
             currentBot.transform.rotation = jp.botPosition.rotation;
 
             // The int max is exclusive, so 1 is added to include udMax.
@@ -326,8 +326,7 @@ public class GameController : MonoBehaviour
 
         // The buoy gap narrows as laps over the map's places increase. With 3 places: streak 0–2
         // gives 6, clamped to 5; 3–5 gives 5; 6–8 gives 4; and it never drops below 1.
-        int i_d = Mathf.Clamp(5 - Mathf.FloorToInt(winStreak / currentMap.places.Length) + 1, 1, 5);
-        float range = i_d;
+        float range = Mathf.Clamp(5 - Mathf.FloorToInt(winStreak / currentMap.places.Length) + 1, 1, 5);
 
         Vector3 v = Vector3.zero;
         // The buoys sit range/2 on each side of bMiddle, clamped to [bMin, bMax].
@@ -474,8 +473,6 @@ public class GameController : MonoBehaviour
 
         GameObject.Find("Splash").GetComponent<AudioSource>().Play();
 
-        float a = angle;
-
         jumpText = Instantiate(jumpTextPrefab, 
             pc.human.transform.position + new Vector3(-1, 2, -2.5f),
             Quaternion.Euler(0, jp.camera.transform.rotation.eulerAngles.y, 0));
@@ -518,13 +515,13 @@ public class GameController : MonoBehaviour
             jumpText.GetComponent<TextMesh>().text = "Cannonball";
         }
 
-        else if (40.0f < a && a < 140.0f)
+        else if (40.0f < angle && angle < 140.0f)
         {
             loseReason = "Bellyflop";
             jumpText.GetComponent<TextMesh>().text = "Bellyflop";
         }
 
-        else if (220.0f < a && a < 320.0f)
+        else if (220.0f < angle && angle < 320.0f)
         {
             loseReason = "Backflop";
             jumpText.GetComponent<TextMesh>().text = "Backflop";
@@ -566,8 +563,7 @@ public class GameController : MonoBehaviour
         }
 
         resultCoroutine = null;
-        float a = angle;
-        bool wrongAngle = (40.0f < a && a < 140.0f) || (220.0f < a && a < 320.0f);
+        bool wrongAngle = (40.0f < angle && angle < 140.0f) || (220.0f < angle && angle < 320.0f);
         bool isBomb = t < 0.75f;
         print(wrongAngle + " " + isBomb + " " + !isOut + " " + !mirrorModeDone);
 

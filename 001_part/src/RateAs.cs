@@ -25,8 +25,7 @@ public class RateAs : MonoBehaviour {
 	/// not listed.
 	/// </summary>
 	string GetEmail(){
-		string compName = string.Empty;
-		compName = Application.companyName;
+		string compName = Application.companyName;
 		// Lowercasing and removing spaces make the match ignore case and spacing.
 		compName = compName.ToLower ().Replace (" ", "").Trim();
 		switch (compName) {

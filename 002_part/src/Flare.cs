@@ -19,14 +19,13 @@ public class Flare : MonoBehaviour
 
     public virtual void Update()
     {
-        bool firstValue = true;
         // With defaults 10 and 50, amplitude is 20 and center 30, so brightness swings between 10
         // and 50.
         float amplitude = (endRange - startRange) / 2;
         float center = amplitude + startRange;
         // When startFirst is false, the sine is negated, so brightness falls first instead of
         // rising.
-        if (startFirst == firstValue)
+        if (startFirst)
             ((LensFlare)(this.gameObject.GetComponent(typeof(LensFlare)))).brightness = center + Mathf.Sin(Time.time * speed) * amplitude;
         else 
             if (!startFirst)
