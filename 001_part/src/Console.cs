@@ -119,25 +119,25 @@ public class Console : MonoBehaviour
         protected string GetStringValueFromListener(VariableListener vl)
         {
             string s = string.Empty;
-            object objectMe = vl.gameObject.GetComponent(vl.className).GetType().GetField(vl.variableName).GetValue(vl.gameObject.GetComponent(vl.className));
+            object value = vl.gameObject.GetComponent(vl.className).GetType().GetField(vl.variableName).GetValue(vl.gameObject.GetComponent(vl.className));
             switch (vl.type)
             {
                 case VariableType.Int:
-                    s = ((int)objectMe).ToString();
+                    s = ((int)value).ToString();
                     break;
 
                 case VariableType.Float:
                     // Fixed format with width 6 and two decimals, so the value does not change
                     // width as it updates; for example, 3.14159 shows as "  3.14".
-                    s = string.Format("{0,6:F2}", (float)objectMe);
+                    s = string.Format("{0,6:F2}", (float)value);
                     break;
 
                 case VariableType.String:
-                    s = (string)objectMe;
+                    s = (string)value;
                     break;
 
                 case VariableType.Bool:
-                    if ((bool)objectMe)
+                    if ((bool)value)
                         s = "true";
                     else
                         s = "false";
@@ -701,11 +701,11 @@ public class Console : MonoBehaviour
         textList = new List<ConsoleText>();
         visibleLogs = new List<int>();
 
-        int num = PlayerPrefs.GetInt("Console_logCount", -1);
-        if (num < 0)
+        int count = PlayerPrefs.GetInt("Console_logCount", -1);
+        if (count < 0)
             return;
 
-        for (int i = 0; i < Mathf.Min(num, LOG_SAVE_MAX + 1); i++)
+        for (int i = 0; i < Mathf.Min(count, LOG_SAVE_MAX + 1); i++)
         {
             ConsoleText ct = default(ConsoleText);
             ct.bornTime = 0;
@@ -762,21 +762,21 @@ public class Console : MonoBehaviour
     {
         if (Filtering(logString)) return;
 
-        string addiction = string.Empty;
+        string suffix = string.Empty;
         bool trace = false;
         if (UnityEngine.Debug.isDebugBuild || trace)
         {
-            addiction += " // ";
-            var words = stackTrace.Split('\n');
-            for (int i = 0; i < 2 && i < words.Length; i++)
+            suffix += " // ";
+            var frames = stackTrace.Split('\n');
+            for (int i = 0; i < 2 && i < frames.Length; i++)
             {
-                var word = words[i];
-                var word2 = word.Split('/', ')');
-                if (word2.Length > 3) addiction += word2[word2.Length - 2] + ", ";
+                var frame = frames[i];
+                var pieces = frame.Split('/', ')');
+                if (pieces.Length > 3) suffix += pieces[pieces.Length - 2] + ", ";
             }
         }
-        addiction += "// time: " + (Mathf.Floor(Time.time * 10) / 10).ToString() + "s.";
-        PrintMessage(logString + addiction, type);
+        suffix += "// time: " + (Mathf.Floor(Time.time * 10) / 10).ToString() + "s.";
+        PrintMessage(logString + suffix, type);
     }
     #endregion
 

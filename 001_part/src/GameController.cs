@@ -90,7 +90,7 @@ public class GameController : MonoBehaviour
     float botRotationDone;
     float playerRotationDone;
     int winStreak;
-    bool isOut;
+    bool isInRange;
 
     public enum GameMode
     {
@@ -479,31 +479,31 @@ public class GameController : MonoBehaviour
 
         CreateSplash(pc.human.transform.position);
 
-        // Despite the name, this is true when the landing z lies strictly between the two buoys.
-        isOut = jp.buoyMin.transform.position.z < pc.human.transform.position.z &&
+        // True when the landing z lies strictly between the two buoys.
+        isInRange = jp.buoyMin.transform.position.z < pc.human.transform.position.z &&
             pc.human.transform.position.z < jp.buoyMax.transform.position.z;
 
         playerRotationDone = pc.GetRotationDone();
 
         // t below 0.75 counts as a cannonball.
         bool isBomb = t < 0.75f;
-        bool losemirrormode = true;
+        bool mirrorModeDone = true;
 
         if (currentGameMode == GameMode.Mirror)
         {
             if (Mathf.Abs(botRotationDone - playerRotationDone) < 70.0f)
             {
-                losemirrormode = true;
+                mirrorModeDone = true;
             }
             else
             {
-                losemirrormode = false;
+                mirrorModeDone = false;
             }
         }
 
         // The order sets which reason is shown when several apply. Out of range is checked first
         // and wrong angle last.
-        if (!isOut)
+        if (!isInRange)
         {
             loseReason = "Out of Range";
             jumpText.GetComponent<TextMesh>().text = "Out of Range";
@@ -527,7 +527,7 @@ public class GameController : MonoBehaviour
             jumpText.GetComponent<TextMesh>().text = "Backflop";
         }
 
-        else if (!losemirrormode)
+        else if (!mirrorModeDone)
         {
             loseReason = "Wrong angle";
             jumpText.GetComponent<TextMesh>().text = "Wrong angle";
@@ -541,10 +541,10 @@ public class GameController : MonoBehaviour
 
         // Shows the result text first, then decides win or lose after 1.7 s. DeleteLevel stops
         // this if a restart comes first.
-        resultCoroutine = StartCoroutine(EndLevel2(angle, t));
+        resultCoroutine = StartCoroutine(LateEndLevel(angle, t));
     }
 
-    IEnumerator EndLevel2(float angle, float t)
+    IEnumerator LateEndLevel(float angle, float t)
     {
         yield return new WaitForSeconds(1.7f);
 
@@ -565,9 +565,9 @@ public class GameController : MonoBehaviour
         resultCoroutine = null;
         bool wrongAngle = (40.0f < angle && angle < 140.0f) || (220.0f < angle && angle < 320.0f);
         bool isBomb = t < 0.75f;
-        print(wrongAngle + " " + isBomb + " " + !isOut + " " + !mirrorModeDone);
+        print(wrongAngle + " " + isBomb + " " + !isInRange + " " + !mirrorModeDone);
 
-        if (wrongAngle || isBomb || !isOut || !mirrorModeDone)
+        if (wrongAngle || isBomb || !isInRange || !mirrorModeDone)
         {
             LoseLevel();
         }

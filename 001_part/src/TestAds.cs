@@ -82,9 +82,9 @@ public class TestAds : MonoBehaviour
                 else
                     charText.text += "Загружены данные из " + "<b>облака</b>\n";
                 // One line per character, formatted "index - name (age) health".
-                for (int index_i = 0; index_i < loadedChars.Length; index_i++)
+                for (int i = 0; i < loadedChars.Length; i++)
                 {
-                    charText.text += index_i + " - " + loadedChars[index_i].name + " (" + loadedChars[index_i].age + ") " + "<color=red>" + loadedChars[index_i].health + "</color>" + "\n";
+                    charText.text += i + " - " + loadedChars[i].name + " (" + loadedChars[i].age + ") " + "<color=red>" + loadedChars[i].health + "</color>" + "\n";
                 }
             }
             else
