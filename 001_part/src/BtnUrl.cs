@@ -117,7 +117,7 @@ public class BtnUrl : MonoBehaviour {
 	/// </summary>
 	public void OpenGameURL(){
 		if (!isMoreGames) { 
-			if(Application.companyName != "ValnoNix" && Application.companyName != "ValnoNix")
+			if(Application.companyName != "ValnoNix")
 				Application.OpenURL("market://details?id=" + Application.bundleIdentifier);
 			else
 				Application.OpenURL("http://www.amazon.com/gp/mas/dl/android?p=" + Application.bundleIdentifier);

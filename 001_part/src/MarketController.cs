@@ -198,8 +198,6 @@ public class MarketController : MonoBehaviour
         numberOfItems = PlayerPrefs.GetInt("numberOf" + currentPage, 0);
         shopItems = new List<ShopItem>();
 
-        currentItem = PlayerPrefs.GetInt("current" + currentPage);
-
         Sprite[] s;
 
         if (currentPage == "human")

@@ -104,7 +104,7 @@ public class RateAs : MonoBehaviour {
 		}
 		// Outside "ValnoNix", 1 to 3 stars open a feedback e-mail and 4 or 5 open the store review
 		// page. "ValnoNix" always goes to the Amazon page.
-		if(Application.companyName != "ValnoNix" && Application.companyName != "ValnoNix")
+		if(Application.companyName != "ValnoNix")
 		{
 			if (n < 4)
 				Application.OpenURL ("mailto:" + GetEmail () + "?subject=" + Application.productName + "&body=I rate this game at " + n.ToString ());

@@ -43,7 +43,6 @@ public class ShopItem : MonoBehaviour
             soldButton.SetActive(true);
             buyButton.gameObject.SetActive(false);
             itemValue.gameObject.SetActive(false);
-            itemValue.gameObject.SetActive(false);
             isSold = true;
         }
 
