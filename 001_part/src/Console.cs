@@ -667,7 +667,7 @@ public class Console : MonoBehaviour
 
 
         logViewport.transform.SetParent(logScrollView.transform);
-        logViewport.transform.localPosition = new Vector3(0f, 0f, 0f);
+        logViewport.transform.localPosition = Vector3.zero;
 
 
         logContent = new GameObject("Content");
@@ -678,7 +678,7 @@ public class Console : MonoBehaviour
         logContent.GetComponent<RectTransform>().anchorMin = new Vector2(0, 1);
         
         logContent.transform.SetParent(logViewport.transform);
-        logContent.transform.localPosition = new Vector3(0f, 0f, 0f);
+        logContent.transform.localPosition = Vector3.zero;
 
         logScrollView.GetComponent<ScrollRect>().viewport = logViewport.GetComponent<RectTransform>();
         logScrollView.GetComponent<ScrollRect>().content = logContent.GetComponent<RectTransform>();
@@ -842,7 +842,7 @@ public class Console : MonoBehaviour
         infoViewport.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0.01f);
 
         infoViewport.transform.SetParent(infoScrollView.transform);
-        infoViewport.transform.localPosition = new Vector3(0f, 0f, 0f);
+        infoViewport.transform.localPosition = Vector3.zero;
 
 
         infoContent = new GameObject("Content");
@@ -854,7 +854,7 @@ public class Console : MonoBehaviour
         infoContent.GetComponent<RectTransform>().anchorMin = new Vector2(0, 1);
         
         infoContent.transform.SetParent(infoViewport.transform);
-        infoContent.transform.localPosition = new Vector3(0f, 0f, 0f);
+        infoContent.transform.localPosition = Vector3.zero;
 
         Vector2 cellSize = new Vector2(infoViewport.GetComponent<RectTransform>().sizeDelta.x, Screen.height * 0.1f);
         infoContent.AddComponent<GridLayoutGroup>();

@@ -234,7 +234,7 @@ public class GameController : MonoBehaviour
 
         // type indexes levels and comes from the saved location, so it must stay below
         // levels.Length.
-        GameObject m = Instantiate(levels[type], Vector3.zero, Quaternion.Euler(0, 0, 0)) as GameObject;
+        GameObject m = Instantiate(levels[type], Vector3.zero, Quaternion.identity) as GameObject;
         m.name = "map" + type;
         currentMap = m.GetComponent<Map>();
 
@@ -275,7 +275,7 @@ public class GameController : MonoBehaviour
         // needs at least 2 entries.
         for (int i = 0; i < 2; i++)
         {
-            GameObject m = Instantiate(coin, Vector3.zero, Quaternion.Euler(0, 0, 0)) as GameObject;
+            GameObject m = Instantiate(coin, Vector3.zero, Quaternion.identity) as GameObject;
             m.transform.SetParent(transform);
             int c = Random.Range(0, list.Count);
             m.transform.localPosition = list[c].transform.position;
@@ -288,7 +288,7 @@ public class GameController : MonoBehaviour
         Camera.main.transform.position = jp.camera.transform.position;
         Camera.main.transform.rotation = jp.camera.transform.rotation;
 
-        currentHuman = Instantiate(humans[PlayerPrefs.GetInt("currenthuman")], Vector3.zero, Quaternion.Euler(0, 0, 0)) as GameObject;
+        currentHuman = Instantiate(humans[PlayerPrefs.GetInt("currenthuman")], Vector3.zero, Quaternion.identity) as GameObject;
 
         humanContainer.transform.position = jp.playerPosition.position;
         humanContainer.transform.rotation = jp.playerPosition.rotation;
@@ -303,7 +303,7 @@ public class GameController : MonoBehaviour
         {
             // Random.Range with ints excludes the max, so the last diver in humans is never chosen
             // for the bot.
-            currentBot = Instantiate(humans[Random.Range(0, humans.Length - 1)], Vector3.zero, Quaternion.Euler(0, 0, 0)) as GameObject;
+            currentBot = Instantiate(humans[Random.Range(0, humans.Length - 1)], Vector3.zero, Quaternion.identity) as GameObject;
             currentBot.transform.SetParent(humanContainer.transform);
             currentBot.transform.position = jp.botPosition.position;
             currentBot.transform.rotation = jp.botPosition.rotation;

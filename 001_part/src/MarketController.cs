@@ -207,7 +207,7 @@ public class MarketController : MonoBehaviour
 
         for (int i = 0; i < numberOfItems; i++)
         {
-            GameObject m = Instantiate(shopItem, Vector3.zero, Quaternion.Euler(0, 0, 0)) as GameObject;
+            GameObject m = Instantiate(shopItem, Vector3.zero, Quaternion.identity) as GameObject;
             m.transform.SetParent(content.transform);
             if(i < s.Length)
             {
